@@ -1,0 +1,41 @@
+using System;
+
+namespace EldaZa.RALNOVEX.Forms
+{
+    /// <summary>
+    /// アドバタイズ情報を保持する
+    /// </summary>
+    public class AdvertisementWatcherInformation
+    {
+        /// <summary>
+        /// Bluetooth端末アドレス(文字列)
+        /// </summary>
+        public string BluetoothDeviceAddrss_string { get; set; }
+
+        /// <summary>
+        /// 名前
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// サービスUUID
+        /// </summary>
+        public Guid ServiceUuid { get; set; }
+
+        /// <summary>
+        /// Bluetooth端末アドレス（16進数)
+        /// </summary>
+        public ulong BluetoothDeviceAddrss_ulong { get; set; }
+
+        /// <summary>
+        /// 初期化関数
+        /// </summary>
+        public void Clear()
+        {
+            BluetoothDeviceAddrss_string = null;
+            Name = null;
+            ServiceUuid = new Guid("00000000-0000-0000-0000-000000000000");
+            BluetoothDeviceAddrss_ulong = 0;
+        }
+    }
+}
