@@ -155,6 +155,15 @@ namespace EldaZa.RALNOVEX.CS
             string text = System.Text.Encoding.ASCII.GetString(data);
             ReceiveDataCallback(text);
         }
+
+        // 接続状態変化時のイベント　（切断されたら通知する）
+        private void DeviceConnectEvent(BluetoothLEDevice sender, object args)
+        {
+            if (sender.ConnectionStatus == BluetoothConnectionStatus.Disconnected)
+            {
+                SendNotice((int)ConnectionProcessStatus.Disconnect);
+            }
+        }
         #endregion
         /// <summary>
         /// Bluetooth接続解除(外部可視関数)
