@@ -31,7 +31,6 @@ namespace Windows.Devices.Bluetooth
 {
     public enum BluetoothCacheMode
     {
-        Cached,
         Uncached
     }
 

@@ -16,9 +16,7 @@ namespace EldaZa.RALNOVEX.Tests
 {
     public class MainFormTests
     {
-        /// <summary>
-        /// テストごとに空の作業フォルダ(設定ファイル・一時ファイルの置き場)を使う
-        /// </summary>
+        // テストごとに空の作業フォルダ(設定ファイル・一時ファイルの置き場)を使う
         public MainFormTests()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -26,9 +24,7 @@ namespace EldaZa.RALNOVEX.Tests
             Directory.SetCurrentDirectory(folder);
         }
 
-        /// <summary>
-        /// 端末に打ち込まれる行の代わり
-        /// </summary>
+        // 端末に打ち込まれる行の代わり
         private class TypedInput : TextReader
         {
             private readonly BlockingCollection<string> lines = new BlockingCollection<string>();
@@ -99,6 +95,7 @@ namespace EldaZa.RALNOVEX.Tests
                 WaitFor(() => Rows(form).Length == 3);
                 Assert.Equal("3,,,,7,mm", Rows(form)[2]);
                 input.End();
+                WaitFor(() => form.statusLabel.Text == "Disconnect");
             }
         }
 
