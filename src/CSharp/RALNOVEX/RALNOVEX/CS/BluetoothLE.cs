@@ -42,7 +42,7 @@ namespace EldaZa.RALNOVEX.CS
         /// <summary>
         /// サービスUUID
         /// </summary>
-        private Guid UUID_SERVICE = new Guid("6E400001B5A3F393E0A9E50E24DCCA9E");
+        internal Guid UUID_SERVICE = new Guid("6E400001B5A3F393E0A9E50E24DCCA9E");
 
         /// <summary>
         /// キャラクタリスティックUUID 受信データのUUID

@@ -18,11 +18,6 @@ namespace EldaZa.RALNOVEX.Forms
     {
         #region 内部コード
         /// <summary>
-        /// サービスUUID
-        /// </summary>
-        private static readonly Guid UUID_SERVICE = new Guid("6E400001-B5A3-F393-E0A9-E50E24DCCA9E");
-
-        /// <summary>
         /// 一覧のヘッダー
         /// </summary>
         private readonly HeaderData headerData = new HeaderData();
@@ -93,7 +88,7 @@ namespace EldaZa.RALNOVEX.Forms
         // アドバタイズ受信時のイベント　（最初に見つかった測定器に接続する）
         private void AdvertisementWatcher_Received(BluetoothLEAdvertisementWatcher sender, BluetoothLEAdvertisementReceivedEventArgs args)
         {
-            if (!args.Advertisement.ServiceUuids.Contains(UUID_SERVICE))
+            if (!args.Advertisement.ServiceUuids.Contains(bluetoothLE.UUID_SERVICE))
             {
                 return;
             }
@@ -101,7 +96,7 @@ namespace EldaZa.RALNOVEX.Forms
             advertisementWatcherInformation.BluetoothDeviceAddrss_ulong = args.BluetoothAddress;
             advertisementWatcherInformation.BluetoothDeviceAddrss_string = Regex.Replace(args.BluetoothAddress.ToString("X12"), "(..)(?!$)", "$1:");
             advertisementWatcherInformation.Name = args.Advertisement.LocalName;
-            advertisementWatcherInformation.ServiceUuid = UUID_SERVICE;
+            advertisementWatcherInformation.ServiceUuid = bluetoothLE.UUID_SERVICE;
             bluetoothLE.ConnectDevice(advertisementWatcherInformation);
         }
 
