@@ -67,8 +67,13 @@ namespace Windows.Devices.Bluetooth
             ConnectionStatusChanged?.Invoke(this, null);
         }
 
+        // この測定器の通知を止める
         public void Dispose()
         {
+            if (GattCharacteristic.Notifying?.Service.Device == this)
+            {
+                GattCharacteristic.Notifying = null;
+            }
         }
     }
 }

@@ -77,7 +77,7 @@ namespace EldaZa.RALNOVEX.CS
             try
             {
                 // デバイス取得(アドバタイズ情報を使用してデバイスを取得)
-                using (bluetootLeDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(advertisementData.BluetoothDeviceAddrss_ulong))
+                bluetootLeDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(advertisementData.BluetoothDeviceAddrss_ulong);
                 {
                     //https://msdn.microsoft.com/ja-jp/library/windows/apps/windows.devices.bluetooth.bluetoothledevice.frombluetoothaddressasync
                     // デバイスの取得の判定
@@ -135,6 +135,7 @@ namespace EldaZa.RALNOVEX.CS
                     else if (procResult != ConnectionProcessStatus.Success)
                     {
                         DisconnectBleDevice();
+                        SendNotice((int)procResult);
                     }
                 }
             }
