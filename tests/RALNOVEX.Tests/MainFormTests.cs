@@ -104,7 +104,7 @@ namespace EldaZa.RALNOVEX.Tests
         {
             using (MainForm form = ShowMainForm())
             {
-                form.bluetoothLE.ConnectDevice(new AdvertisementWatcherInformation { BluetoothDeviceAddrss_ulong = 1 });
+                form.bluetoothLE.ConnectDevice(new AdvertisementWatcherInformation { BluetoothDeviceAddress_ulong = 1 });
                 WaitFor(() => form.statusLabel.Text == "PreprocessingError");
             }
         }

@@ -13,7 +13,7 @@ namespace EldaZa.RALNOVEX.CS
         ///  コンストラクタ
         /// </summary>
         /// <param name="callbackFunc">コールバック関数</param>
-        public BluetoothLE(RaceiveDataEvent callbackFunc)
+        public BluetoothLE(ReceiveDataEvent callbackFunc)
         {
             ReceiveDataCallback = callbackFunc;
         }
@@ -36,7 +36,7 @@ namespace EldaZa.RALNOVEX.CS
         /// データ受信のコールバック関数の型(デリゲート)
         /// </summary>
         /// <param name="rcvData">受信データ(文字列)</param>
-        public delegate void RaceiveDataEvent(string rcvData);
+        public delegate void ReceiveDataEvent(string rcvData);
         #endregion
         #region 内部コード
         /// <summary>
@@ -52,7 +52,7 @@ namespace EldaZa.RALNOVEX.CS
         /// <summary>
         /// ペアリングするBLEデバイス
         /// </summary>
-        private BluetoothLEDevice bluetootLeDevice;
+        private BluetoothLEDevice bluetoothLeDevice;
 
         /// <summary>
         /// 選択されたキャラクタリスティック
@@ -63,7 +63,7 @@ namespace EldaZa.RALNOVEX.CS
         /// Gattサービス
         /// </summary>
         private GattDeviceService gattDeviceService;
-        private RaceiveDataEvent ReceiveDataCallback = null;
+        private ReceiveDataEvent ReceiveDataCallback = null;
         private List<IObserver<int>> m_observers = new List<IObserver<int>>();
         #endregion
         #region 内部関数
@@ -77,18 +77,18 @@ namespace EldaZa.RALNOVEX.CS
             try
             {
                 // デバイス取得(アドバタイズ情報を使用してデバイスを取得)
-                bluetootLeDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(advertisementData.BluetoothDeviceAddrss_ulong);
+                bluetoothLeDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(advertisementData.BluetoothDeviceAddress_ulong);
                 {
                     //https://msdn.microsoft.com/ja-jp/library/windows/apps/windows.devices.bluetooth.bluetoothledevice.frombluetoothaddressasync
                     // デバイスの取得の判定
-                    if (bluetootLeDevice == null)
+                    if (bluetoothLeDevice == null)
                     {
                         procResult = ConnectionProcessStatus.PreprocessingError;
                     }
                     else
                     {
                         // サービス取得 ※Uncachedモードで取得 (GattServices : サービス一覧 Uuid:一致するサービスの取得)
-                        GattDeviceServicesResult result = await bluetootLeDevice.GetGattServicesForUuidAsync(UUID_SERVICE, BluetoothCacheMode.Uncached);
+                        GattDeviceServicesResult result = await bluetoothLeDevice.GetGattServicesForUuidAsync(UUID_SERVICE, BluetoothCacheMode.Uncached);
                         // サービスの取得の判定
                         if (result.Status == GattCommunicationStatus.Success)
                         {
@@ -108,7 +108,7 @@ namespace EldaZa.RALNOVEX.CS
                                 // CCCD(通知設定の記述子)を書き込む
                                 GattCommunicationStatus status = await SelectCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.Notify);
                                 // 接続状態変化イベント追加
-                                bluetootLeDevice.ConnectionStatusChanged += DeviceConnectEvent;
+                                bluetoothLeDevice.ConnectionStatusChanged += DeviceConnectEvent;
                                 // 入力受付ストリームの起動を通知
                                 SendNotice(0);
                             }
@@ -122,8 +122,8 @@ namespace EldaZa.RALNOVEX.CS
                         {
                             // サービスの取得に失敗
                             // 事前準備の解放
-                            bluetootLeDevice.Dispose();
-                            bluetootLeDevice = null;
+                            bluetoothLeDevice.Dispose();
+                            bluetoothLeDevice = null;
                             procResult = ConnectionProcessStatus.ServiceError;
                         }
                     }
@@ -185,9 +185,9 @@ namespace EldaZa.RALNOVEX.CS
                 gattDeviceService?.Dispose();
             }
 
-            if (bluetootLeDevice != null)
+            if (bluetoothLeDevice != null)
             {
-                bluetootLeDevice?.Dispose();
+                bluetoothLeDevice?.Dispose();
             }
         }
 

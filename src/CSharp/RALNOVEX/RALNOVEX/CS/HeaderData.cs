@@ -5,7 +5,7 @@ namespace EldaZa.RALNOVEX.CS
 {
     class HeaderData : System.ComponentModel.INotifyPropertyChanged
     {
-        public string NoLable { get; } = "No.";
+        public string NoLabel { get; } = "No.";
 
         private string _ItemLabel1 = @"項目1";
         public string ItemLabel1

@@ -10,7 +10,7 @@ namespace EldaZa.RALNOVEX.Forms
         /// <summary>
         /// Bluetooth端末アドレス(文字列)
         /// </summary>
-        public string BluetoothDeviceAddrss_string { get; set; }
+        public string BluetoothDeviceAddress_string { get; set; }
 
         /// <summary>
         /// 名前
@@ -25,17 +25,17 @@ namespace EldaZa.RALNOVEX.Forms
         /// <summary>
         /// Bluetooth端末アドレス（16進数)
         /// </summary>
-        public ulong BluetoothDeviceAddrss_ulong { get; set; }
+        public ulong BluetoothDeviceAddress_ulong { get; set; }
 
         /// <summary>
         /// 初期化関数
         /// </summary>
         public void Clear()
         {
-            BluetoothDeviceAddrss_string = null;
+            BluetoothDeviceAddress_string = null;
             Name = null;
             ServiceUuid = new Guid("00000000-0000-0000-0000-000000000000");
-            BluetoothDeviceAddrss_ulong = 0;
+            BluetoothDeviceAddress_ulong = 0;
         }
     }
 }

@@ -41,7 +41,7 @@ namespace EldaZa.RALNOVEX.Forms
             InitializeComponent();
             Text = AppDefData.Title;
 
-            noColumn.HeaderText = headerData.NoLable;
+            noColumn.HeaderText = headerData.NoLabel;
             lengthColumn.HeaderText = headerData.LengthDataLabel;
             unitColumn.HeaderText = headerData.UnitDataLabel;
             headerData.PropertyChanged += HeaderData_PropertyChanged;
@@ -93,8 +93,8 @@ namespace EldaZa.RALNOVEX.Forms
                 return;
             }
             sender.Stop();
-            advertisementWatcherInformation.BluetoothDeviceAddrss_ulong = args.BluetoothAddress;
-            advertisementWatcherInformation.BluetoothDeviceAddrss_string = Regex.Replace(args.BluetoothAddress.ToString("X12"), "(..)(?!$)", "$1:");
+            advertisementWatcherInformation.BluetoothDeviceAddress_ulong = args.BluetoothAddress;
+            advertisementWatcherInformation.BluetoothDeviceAddress_string = Regex.Replace(args.BluetoothAddress.ToString("X12"), "(..)(?!$)", "$1:");
             advertisementWatcherInformation.Name = args.Advertisement.LocalName;
             advertisementWatcherInformation.ServiceUuid = bluetoothLE.UUID_SERVICE;
             bluetoothLE.ConnectDevice(advertisementWatcherInformation);
@@ -146,7 +146,7 @@ namespace EldaZa.RALNOVEX.Forms
         {
             List<string> lines = new List<string>
             {
-                csvDataOperation.CreateCsvField(new[] { headerData.NoLable, headerData.ItemLabel1, headerData.ItemLabel2, headerData.ItemLabel3, headerData.LengthDataLabel, headerData.UnitDataLabel })
+                csvDataOperation.CreateCsvField(new[] { headerData.NoLabel, headerData.ItemLabel1, headerData.ItemLabel2, headerData.ItemLabel3, headerData.LengthDataLabel, headerData.UnitDataLabel })
             };
             foreach (MeasurementData data in measurementDatas)
             {
@@ -201,7 +201,7 @@ namespace EldaZa.RALNOVEX.Forms
         public void OnNext(int value)
         {
             string status = value == (int)BluetoothLE.ConnectionProcessStatus.Success
-                ? $"接続中: {advertisementWatcherInformation.Name} ({advertisementWatcherInformation.BluetoothDeviceAddrss_string})"
+                ? $"接続中: {advertisementWatcherInformation.Name} ({advertisementWatcherInformation.BluetoothDeviceAddress_string})"
                 : ((BluetoothLE.ConnectionProcessStatus)value).ToString();
             BeginInvoke((Action)(() => statusLabel.Text = status));
         }
