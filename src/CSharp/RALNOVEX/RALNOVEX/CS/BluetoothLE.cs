@@ -110,7 +110,7 @@ namespace EldaZa.RALNOVEX.CS
                                 // 接続状態変化イベント追加
                                 bluetoothLeDevice.ConnectionStatusChanged += DeviceConnectEvent;
                                 // 入力受付ストリームの起動を通知
-                                SendNotice(0);
+                                SendNotice((int)ConnectionProcessStatus.Success);
                             }
                             else
                             {

@@ -34,7 +34,7 @@ namespace EldaZa.RALNOVEX.Forms
         {
             BluetoothDeviceAddress_string = null;
             Name = null;
-            ServiceUuid = new Guid("00000000-0000-0000-0000-000000000000");
+            ServiceUuid = Guid.Empty;
             BluetoothDeviceAddress_ulong = 0;
         }
     }
